@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace LinqToVisualTree
+{
+    public interface ILinqTree<T>
+    {
+        IEnumerable<T> Children();
+        T Parent { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Prironor.calnoNo.WindowsPhone.Tools
+{
+    public class DataCollection
+    {
+        public DataCollection()
+        {
+
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Microsoft.Phone.Controls;
+
+namespace PanoramaApp2.GoldPages
+{
+    public partial class GoldAdPage729 : PhoneApplicationPage
+    {
+        /// <summary>
+        /// Reached from jinpaishikebiao when the tapped Tag is 729.
+        /// </summary>
+        public GoldAdPage729()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Ink;
+using System.Windows.Media.Animation;
+using Microsoft.Phone.Controls;
+
+namespace PanoramaApp2.GoldPages
+{
+    public partial class GoldAdPage731 : PhoneApplicationPage
+    {
+        /// <summary>
+        /// Reached from jinpaishikebiao when the tapped Tag is 731.
+        /// </summary>
+        public GoldAdPage731()
+        {
+            InitializeComponent();
+        }
+    }
+}
