@@ -16,6 +16,7 @@ using Microsoft.Phone.Tasks;
 using System.Net.NetworkInformation;
 using Microsoft.Phone.Net.NetworkInformation;
 using Microsoft.Phone;
+using NetworkInterfaceType = Microsoft.Phone.Net.NetworkInformation.NetworkInterfaceType;
 namespace PanoramaApp2
 {
     public partial class MainPage : PhoneApplicationPage

@@ -7,6 +7,7 @@ using System.Xml.Linq;
 using System.Windows.Threading;
 using System.ComponentModel;
 using Prironor.calnoNo.WindowsPhone.Tools;
+using DownloadStringCompletedEventArgs = System.Net.DownloadStringCompletedEventArgs;
 
 namespace Prironor.calnoNo.WindowsPhone.Models
 {

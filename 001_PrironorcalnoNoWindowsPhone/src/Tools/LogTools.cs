@@ -18,7 +18,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
 
         public static void Log(string _msg)
         {
-            if (ISDebugMode == DebugMode.On)
+            if (ISDebugMode == DebugMode.DeBug_ON)
             {
                 if (LogCount > 12)
                 {

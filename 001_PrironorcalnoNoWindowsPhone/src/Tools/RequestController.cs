@@ -6,6 +6,8 @@ using Prironor.calnoNo.WindowsPhone.Models.ResponseDataObjects;
 using Prironor.calnoNo.WindowsPhone.Tools.JSInterActions;
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Net;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Windows.Navigation;
@@ -261,6 +263,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
                     {
                         IsolatedStorageTools.SetIsolatedSetting<String>("FV", obj.FV);
                     }
+                    UpdateResource(res);
                     // STEP "1" asks for the first ad at once. Setting PreviouRequest makes
                     // CalnoNo_NextAD refuse for the next 15 s.
                     if (obj.STEP.Equals("1"))
@@ -292,6 +295,57 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
                     IsOnline = OnlineState.Online_Disabled;
                     ReTryOnline(obj.MSG);
                     break;
+            }
+        }
+        #endregion
+
+        #region 资源文件
+        /// <summary>
+        /// 有RL时从资源服务器(HN)下载资源并存储, 否则读取已存储的资源, 逐个发送资源请求完成事件
+        /// </summary>
+        private static void UpdateResource(RL res)
+        {
+            List<String> _names = new List<String> { "ad_conner", "banner_fg", "banner_bg", "img_close", "close" };
+            if (res == null)
+            {
+                NotificationResources(_names);
+                return;
+            }
+            List<String> _files = new List<String> { res.ad_conner, res.banner_fg, res.banner_bg, res.img_close, res.close };
+            List<Stream> _streams = new List<Stream>();
+            OpenReadCompletedEventHandler _handler = null;
+            _handler = delegate(Object obj, OpenReadCompletedEventArgs e)
+            {
+                if (e.Error != null)
+                {
+                    RequestDataController.DownLoadTool.OpenReadCompleted -= _handler;
+                    return;
+                }
+                _streams.Add(e.Result);
+                if (_streams.Count < _files.Count)
+                {
+                    RequestDataController.DownLoadTool.OpenReadAsync(new Uri(_ResourceHost + _files[_streams.Count]));
+                    return;
+                }
+                RequestDataController.DownLoadTool.OpenReadCompleted -= _handler;
+                IsolatedStorageTools.SaveResourceFiles(_streams, new List<String>(_names));
+                NotificationResources(_names);
+            };
+            RequestDataController.DownLoadTool.OpenReadCompleted += _handler;
+            RequestDataController.DownLoadTool.OpenReadAsync(new Uri(_ResourceHost + _files[0]));
+        }
+
+        private static void NotificationResources(List<String> _names)
+        {
+            foreach (String _name in _names)
+            {
+                List<Stream> _files = IsolatedStorageTools.ReadResourceFiles(new List<String> { _name });
+                if (_files.Count > 0)
+                {
+                    BitmapImage _bitmap = new BitmapImage();
+                    _bitmap.SetSource(_files[0]);
+                    NotificationResource(_bitmap, _name);
+                }
             }
         }
         #endregion

@@ -7,7 +7,6 @@ using System.Windows.Navigation;
 using Prironor.calnoNo.WindowsPhone.Tools;
 using Microsoft.Phone.Controls;
 using Prironor.calnoNo.WindowsPhone.Models;
-using Prironor.calnoNo.WindowsPhone.Pages;
 using System.ComponentModel;
 using System.Windows.Threading;
 using Prironor.calnoNo.WindowsPhone.Tools.JSInterActions;
@@ -62,7 +61,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
             }
             set
             {
-                if (value==RefreshMode.Auto)
+                if (value==RefreshMode.REFRESH_MODE_AUTO)
                 {
                     if(_ADTimer!=null)
                     {
@@ -120,11 +119,11 @@ namespace Prironor.calnoNo.WindowsPhone.Views
         {
             get
             {
-                return LogTools.ISDebugMode == DebugMode.On ? true : false;
+                return LogTools.ISDebugMode == DebugMode.DeBug_ON ? true : false;
             }
             set
             {
-                LogTools.ISDebugMode = value ? DebugMode.On : DebugMode.Off;
+                LogTools.ISDebugMode = value ? DebugMode.DeBug_ON : DebugMode.DeBug_OFF;
             }
 
         }
@@ -138,11 +137,11 @@ namespace Prironor.calnoNo.WindowsPhone.Views
         {
             get
             {
-                return RequestDataController.GPSMode == GPSState.On ? true : false;
+                return RequestDataController.GPSMode == GPSState.GPS_ON ? true : false;
             }
             set
             {
-                RequestDataController.GPSMode = value ? GPSState.On : GPSState.Off;
+                RequestDataController.GPSMode = value ? GPSState.GPS_ON : GPSState.GPS_OFF;
             }
         }
 
@@ -235,7 +234,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                 this.BannerHost.Children.Add(ConstDataController.WBBanner);
                 
                 //timer Auto
-                if (CalnoNoRefreshMode == RefreshMode.Auto)
+                if (CalnoNoRefreshMode == RefreshMode.REFRESH_MODE_AUTO)
                 {
                     _ADTimer = new DispatcherTimer();
                     _ADTimer.Interval = _ADRefreshInterval;

@@ -122,7 +122,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
             if ((e.DeltaManipulation.Scale.X > 1 && e.DeltaManipulation.Scale.Y > 1) || e.DeltaManipulation.Scale.Y > 3)
             {
                 // Each spreading frame widens the image by 40 px.
-                image.Width += 40;
+                image.Width = (double.IsNaN(image.Width) ? image.ActualWidth : image.Width) + 40;
             }
             else if (e.DeltaManipulation.Scale.X < 1 && e.DeltaManipulation.Scale.Y < 1)
             {

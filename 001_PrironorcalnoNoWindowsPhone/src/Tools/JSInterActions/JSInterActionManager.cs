@@ -9,7 +9,6 @@ using Prironor.calnoNo.WindowsPhone;
 using Microsoft.Phone.Tasks;
 using Microsoft.Devices;
 using Microsoft.Devices.Sensors;
-using Prironor.calnoNo.WindowsPhone.Models.BannerResponseDataObjects;
 using Microsoft.Phone.Shell;
 using System.Device.Location;
 using System.Windows.Resources;
@@ -105,7 +104,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
                     }
                 case "wallpaper":
                     {
-                        action = new WallPaperAction(); break;
+                        action = new SaveImgAction(); break;
                     }
             }
             if (action != null)
