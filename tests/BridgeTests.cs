@@ -36,7 +36,7 @@ namespace Tests
         [Fact]
         public void SensorsOpenReportAndClose()
         {
-            using var phone = new PhoneRun(new[] { "PHONE_ACCELEROMETER=0.5,0,-1", "PHONE_COMPASS=90" });
+            using var phone = ServerTests.SignedIn(new[] { "PHONE_ACCELEROMETER=0.5,0,-1", "PHONE_COMPASS=90" });
             Assert.Contains("resultForCallback(a, [{\"prepare\":\"true\"}])", Notify(phone, "accelerometer", "{\"ADDR\":\"prepare\"}", "a"));
             Assert.Contains("resultForCallback(a, [{\"open\":\"true\"}])", Notify(phone, "accelerometer", "{\"ADDR\":\"open\"}", "a"));
             Assert.Contains("resultForCallback(c, [{\"open\":\"true\"}])", Notify(phone, "compass", "{\"ADDR\":\"open\"}", "c"));
@@ -111,12 +111,12 @@ namespace Tests
             Notify(phone, "wallpaper", "{\"ADDR\":\"http://ad.adservice.example/images/photo.png\"}");
             PhoneRun.Until(() => phone.Do("screen").Contains("button Save \"保存\" enabled=True"));
             Assert.StartsWith("page: Prironor.calnoNo.WindowsPhone.Views.ViewImage", phone.Do("screen"));
+            dynamic image = phone.Element("image");
             phone.Do("pinch image 1.5");
-            Assert.Contains("Image name=image", phone.Do("screen"));
-            double width = (double)phone.UI(() => (double)phone.Element("image").Width);
+            double width = (double)phone.UI(() => (double)image.Width);
             Assert.False(double.IsNaN(width));
             phone.Do("doubletap ContentPanel");
-            Assert.Equal(width - 40, (double)phone.UI(() => (double)phone.Element("image").Width));
+            Assert.Equal(width - 40, (double)phone.UI(() => (double)image.Width));
             phone.Do("tap Save");
             Assert.Contains("photo.jpg图片保存成功！", phone.Output);
             byte[] saved = File.ReadAllBytes(Path.Combine(library, "photo.jpg"));

@@ -85,9 +85,16 @@ namespace Tests
         {
             using (var phone = SignedIn())
             {
+                dynamic banner = phone.Element("X_GHAdView");
                 Environment.SetEnvironmentVariable("PHONE_NO_NETWORK", "1");
-                phone.UI(() => { ((dynamic)phone.Element("X_GHAdView")).NewAD(); return null; });
-                Environment.SetEnvironmentVariable("PHONE_NO_NETWORK", null);
+                try
+                {
+                    phone.UI(() => { banner.NewAD(); return null; });
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("PHONE_NO_NETWORK", null);
+                }
                 Assert.True(phone.Raised("kAErrorNetworkError"));
                 Assert.DoesNotContain("CalnoNoView", phone.Do("screen"));
             }

@@ -209,11 +209,7 @@ namespace Microsoft.Phone.Controls
     {
         None = 0,
         Portrait = 1,
-        Landscape = 2,
-        PortraitUp = 5,
-        PortraitDown = 9,
-        LandscapeLeft = 18,
-        LandscapeRight = 34
+        Landscape = 2
     }
 
     public class PhoneApplicationPage : System.Windows.Controls.Page

@@ -1,5 +1,6 @@
 // Stand-in for Windows Phone: the UI thread (System.Windows.Threading Dispatcher and DispatcherTimer).
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 
@@ -8,6 +9,7 @@ namespace System.Windows.Threading
     public class Dispatcher
     {
         private readonly Queue<Action> queue = new Queue<Action>();
+        private readonly List<KeyValuePair<long, Action>> timers = new List<KeyValuePair<long, Action>>();
         private Thread thread;
         private bool running;
         private bool busy;
@@ -16,7 +18,7 @@ namespace System.Windows.Threading
         {
         }
 
-        public bool CheckAccess()
+        internal bool CheckAccess()
         {
             return Thread.CurrentThread == thread;
         }
@@ -35,6 +37,15 @@ namespace System.Windows.Threading
             BeginInvoke(() => d.DynamicInvoke(args));
         }
 
+        internal void After(TimeSpan delay, Action a)
+        {
+            lock (queue)
+            {
+                timers.Add(new KeyValuePair<long, Action>(Environment.TickCount64 + (long)delay.TotalMilliseconds, a));
+                Monitor.PulseAll(queue);
+            }
+        }
+
         internal void Start()
         {
             running = true;
@@ -49,26 +60,28 @@ namespace System.Windows.Threading
                 running = false;
                 Monitor.PulseAll(queue);
             }
+            if (!CheckAccess())
+            {
+                thread?.Join(5000);
+            }
         }
 
         internal void Invoke(Action a)
         {
-            using (var done = new ManualResetEventSlim())
+            var done = new ManualResetEventSlim();
+            BeginInvoke(() =>
             {
-                BeginInvoke(() =>
+                try
                 {
-                    try
-                    {
-                        a();
-                    }
-                    finally
-                    {
-                        done.Set();
-                    }
-                });
-                while (running && !done.Wait(100))
-                {
+                    a();
                 }
+                finally
+                {
+                    done.Set();
+                }
+            });
+            while (running && !done.Wait(100))
+            {
             }
         }
 
@@ -95,7 +108,13 @@ namespace System.Windows.Threading
                     Monitor.PulseAll(queue);
                     while (running && queue.Count == 0)
                     {
-                        Monitor.Wait(queue);
+                        long now = Environment.TickCount64;
+                        timers.FindAll(t => t.Key <= now).ForEach(t => queue.Enqueue(t.Value));
+                        timers.RemoveAll(t => t.Key <= now);
+                        if (queue.Count == 0)
+                        {
+                            Monitor.Wait(queue, timers.Count == 0 ? -1 : (int)Math.Min(int.MaxValue, timers.Min(t => t.Key) - now));
+                        }
                     }
                     if (!running)
                     {
@@ -151,7 +170,6 @@ namespace System.Windows.Threading
 
     public class DispatcherTimer
     {
-        private Timer timer;
         private int generation;
 
         public TimeSpan Interval { get; set; }
@@ -173,13 +191,12 @@ namespace System.Windows.Threading
         {
             IsEnabled = false;
             generation++;
-            timer?.Dispose();
         }
 
         private void Schedule()
         {
             int g = generation;
-            timer = new Timer(_ => Deployment.Current.Dispatcher.BeginInvoke(() =>
+            Deployment.Current.Dispatcher.After(Interval, () =>
             {
                 if (g == generation)
                 {
@@ -189,7 +206,7 @@ namespace System.Windows.Threading
                         Schedule();
                     }
                 }
-            }), null, Interval, Timeout.InfiniteTimeSpan);
+            });
         }
     }
 }

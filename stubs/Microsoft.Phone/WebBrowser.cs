@@ -76,7 +76,6 @@ namespace Microsoft.Phone.Controls
                         return;
                     }
                     Source = uri;
-                    InvokedScripts.Clear();
                     LoadCompleted?.Invoke(this, new NavigationEventArgs(null, uri));
                 });
             });

@@ -80,7 +80,8 @@ namespace Phone
                 case "tap":
                 case "doubletap":
                 case "pinch":
-                    object target = (object)Elements(page).FirstOrDefault(e => e.Name == arg) ?? AppBarButtons(page).FirstOrDefault(b => b.Name == arg);
+                    object target = (object)Elements(page).FirstOrDefault(e => e.Name == arg) ?? (object)AppBarButtons(page).FirstOrDefault(b => b.Name == arg)
+                        ?? Elements(page).FirstOrDefault(e => arg.Equals(e.Tag));
                     if (target == null)
                     {
                         output.AppendLine("no element " + arg);
