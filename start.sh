@@ -3,7 +3,7 @@
 # stand-in in the background as its HTTP proxy; the server's lines are shown prefixed with [server].
 set -euo pipefail
 cd "$(dirname "$0")"
-dotnet build PanoramaApp2.slnx --nologo -v q >&2
+dotnet build PanoramaApp2.slnx --nologo -v q -clp:ErrorsOnly >&2
 log=$(mktemp)
 dotnet stubs/Server/bin/Debug/net10.0/Server.dll 0 > "$log" &
 server=$!

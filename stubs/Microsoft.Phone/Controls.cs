@@ -120,35 +120,13 @@ namespace System.Windows.Controls
         public GridLength Height { get; set; } = new GridLength(1, GridUnitType.Star);
     }
 
-    public class ColumnDefinition : DependencyObject
-    {
-        public GridLength Width { get; set; } = new GridLength(1, GridUnitType.Star);
-    }
-
     public class Grid : Panel
     {
         public Collection<RowDefinition> RowDefinitions { get; } = new Collection<RowDefinition>();
 
-        public Collection<ColumnDefinition> ColumnDefinitions { get; } = new Collection<ColumnDefinition>();
-
-        public static int GetRow(UIElement element)
-        {
-            return element.GetAttached<int>("Grid.Row");
-        }
-
         public static void SetRow(UIElement element, int value)
         {
             element.Attached["Grid.Row"] = value;
-        }
-
-        public static int GetColumn(UIElement element)
-        {
-            return element.GetAttached<int>("Grid.Column");
-        }
-
-        public static void SetColumn(UIElement element, int value)
-        {
-            element.Attached["Grid.Column"] = value;
         }
     }
 

@@ -7,11 +7,6 @@ namespace Microsoft.Phone.Shell
 {
     public static class SystemTray
     {
-        public static bool GetIsVisible(DependencyObject element)
-        {
-            return element.GetAttached<bool>("SystemTray.IsVisible");
-        }
-
         public static void SetIsVisible(DependencyObject element, bool isVisible)
         {
             element.Attached["SystemTray.IsVisible"] = isVisible;
