@@ -31,6 +31,9 @@ namespace Tests
             Assert.Contains("script: resultForCallback(g, [{\"score\": \"42\"}])", Notify(phone, "getData", "{\"SUB\":\"score\"}", "g"));
             string before = phone.Do("screen");
             Assert.Equal(before, Notify(phone, "nosuchaction", "{}"));
+            phone.Do("notify 0 version");
+            Assert.Equal(before, phone.Do("screen"));
+            Assert.DoesNotContain("unhandled exception", phone.Output);
         }
 
         [Fact]
@@ -96,10 +99,15 @@ namespace Tests
             Assert.Single(Server.Lines("rest/ad/show"));
             phone.Do("tap AppBarRefresh");
             PhoneRun.Until(() => Server.Lines("ads/1001.html").Length == 2);
+            phone.Do("notify 0 version;%7B%7D");
+            phone.Do("tap AppBarBack");
             phone.Do("back");
             phone.Do("wait 0.5");
             Assert.StartsWith("page: PanoramaApp2.MainPage", phone.Do("screen"));
+            PhoneRun.Until(() => Server.Lines("rest/ad/finish").Length > 0);
+            phone.Do("wait 0.5");
             Assert.Single(Server.Lines("rest/ad/finish"));
+            Assert.DoesNotContain("unhandled exception", phone.Output);
             Assert.True(phone.Raised("ContentUnloading") && phone.Raised("ContentUnloaded"));
         }
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO.IsolatedStorage;
 using System.Linq;
 using Xunit;
@@ -11,8 +12,16 @@ namespace Tests
         [Fact]
         public void GpsReportsThePositionThenTheRegion()
         {
-            using var phone = new PhoneRun(new[] { "PHONE_GPS=39.92894,116.38837" });
-            PhoneRun.Until(() => Server.Lines("geolocation/pca").Length == 1);
+            CultureInfo.DefaultThreadCurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using var phone = new PhoneRun(new[] { "PHONE_GPS=39.92894,116.38837" });
+                PhoneRun.Until(() => Server.Lines("geolocation/pca").Length == 1);
+            }
+            finally
+            {
+                CultureInfo.DefaultThreadCurrentCulture = null;
+            }
             string ll = Server.Lines("geolocation/ll").Single();
             Assert.Contains("\"LA\":\"39.9289\"", ll);
             Assert.Contains("\"LO\":\"116.3883\"", ll);

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 using static Tests.StartTests;
 
@@ -106,6 +107,25 @@ namespace Tests
                 phone.Do("go /PanoramaApp2;component/AoPages/AoAdPage805.xaml");
                 Assert.Contains("您的AppCode设置错误.", phone.Get(Sdk + "Tools.LogTools", "DebugMsgText").ToString());
                 Assert.Equal(1, Count(phone.Do("screen"), "CalnoNoView"));
+                phone.Do("go /PanoramaApp2;component/AoPages/AoAdPage805.xaml");
+                phone.Do("go /PanoramaApp2;component/AoPages/AoAdPage805.xaml");
+                Assert.DoesNotContain("unhandled exception", phone.Output);
+                object timer = phone.Get(Sdk + "Tools.RequestController", "ReTryOnlineTimer");
+                var tick = (Delegate)timer.GetType().GetField("Tick", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(timer);
+                Assert.Single(tick.GetInvocationList());
+            }
+
+            string www = Server.WwwWithout();
+            File.CreateSymbolicLink(Path.Combine(www, "ad.adservice.example/banners/1000.html"), "missing.html");
+            using (var phone = new PhoneRun(www: www))
+            {
+                PhoneRun.Until(() => Server.Lines("banners/1000.html").Length == 1 && (bool)phone.Get(Sdk + "Tools.RequestController", "RequestCompleted"));
+                dynamic banner = phone.Element("X_GHAdView");
+                phone.Set(Sdk + "Tools.RequestController", "PreviouRequest", DateTime.Now.AddSeconds(-20));
+                phone.UI(() => { banner.NewAD(); return null; });
+                PhoneRun.Until(() => Server.Lines("banner/show").Length > 0);
+                phone.Do("wait 0.5");
+                Assert.Contains("\"ID\":\"1001\"", Server.Lines("banner/show").Single());
             }
 
             using (var phone = SignedIn())

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -37,6 +38,7 @@ namespace Tests
             string ao = phone.Do("screen");
             Assert.StartsWith("page: PanoramaApp2.AoPages.AoAdPage805", ao);
             Assert.Equal(2, Count(ao, "CalnoNoView"));
+            Assert.Equal(2, ((Delegate)phone.Get("Prironor.calnoNo.WindowsPhone.Tools.RequestController", "SDKExit")).GetInvocationList().Length);
         }
 
         [Fact]

@@ -74,6 +74,7 @@ namespace PanoramaApp2
         {
             
             dispatchertimer.Interval = new TimeSpan(0, 0, 5);
+            dispatchertimer.Tick -= new EventHandler(OnTimerTick);
             dispatchertimer.Tick += new EventHandler(OnTimerTick);
             dispatchertimer.Start();
         }

@@ -45,7 +45,7 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         [Description("获取操控Border")]
         public static void GetBorder()
         {
-            Border border = WBBanner.Descendants<Border>().Last() as Border;
+            Border border = WBBanner.Descendants<Border>().LastOrDefault() as Border;
             if (border != null)
             {
                 border.ManipulationDelta += new EventHandler<ManipulationDeltaEventArgs>(ManipulationBorder_ManipulationDelta);

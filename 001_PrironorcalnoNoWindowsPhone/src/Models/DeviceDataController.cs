@@ -57,11 +57,10 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             byte[] _id = (byte[])DeviceExtendedProperties.GetValue("DeviceUniqueId");
             string hexstr = string.Empty;
-            foreach (var _hex in _id)
+            for (int index = 0; index < _id.Length; index++)
             {
-                hexstr += Convert.ToString(_hex, 16);
-                var index = _id.ToList().IndexOf(_hex);
-                if (!_hex.Equals(_id[_id.Length - 1]) && (index + 1) % 4 == 0)
+                hexstr += _id[index].ToString("x2");
+                if (index != _id.Length - 1 && (index + 1) % 4 == 0)
                     hexstr += "-";
             }
             return hexstr.ToUpper();

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Device.Location;
+using System.Globalization;
 using System.Net;
 using System.Xml.Linq;
 using System.Windows.Threading;
@@ -103,8 +104,8 @@ namespace Prironor.calnoNo.WindowsPhone.Models
             {
                 double _lon = (int)(_Coordinate.Longitude * 10000) / 10000.0;
                 double _lati = (int)(_Coordinate.Latitude * 10000) / 10000.0;
-                Longitude = _lon.ToString();
-                Latitude = _lati.ToString();
+                Longitude = _lon.ToString(CultureInfo.InvariantCulture);
+                Latitude = _lati.ToString(CultureInfo.InvariantCulture);
                 var _RequestLonLati = new RequestDataObjects.RequestLongLat();
                 string _jsonStr = JsonTools.Serialization<RequestDataObjects.RequestLongLat>(_RequestLonLati);
                 EnDnManger.Entry(_jsonStr, RequestController.RequestStart, RequestLonLatiCompleted, "geolocation/ll");                
@@ -151,14 +152,14 @@ namespace Prironor.calnoNo.WindowsPhone.Models
             {
                 XElement _locationType = null;
                 string _resutStr = e.Result.Replace("\0", "").Replace("\n", "");
-                var _xDoc = XDocument.Parse(_resutStr);
-                var _root = _xDoc.Root;
                 XElement _location;
                 try
                 {
+                    var _xDoc = XDocument.Parse(_resutStr);
+                    var _root = _xDoc.Root;
                     var _results = _root.Elements("result");
-                    _location = _results.ElementAt(2);
-                    if (_location.Elements("type").First().Value.Equals("sublocality"))
+                    _location = _results.ElementAtOrDefault(2);
+                    if (_location != null && _location.Elements("type").First().Value.Equals("sublocality"))
                         _locationType = _location;
                     if (_locationType == null)
                     {

@@ -31,7 +31,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
         {
             foreach (KeyValuePair<string, object> param in parameters)
             {
-                _postData.Append(string.Format("{0}={1}&", param.Key, param.Value));
+                _postData.Append(string.Format("{0}={1}&", param.Key, Uri.EscapeDataString(Convert.ToString(param.Value))));
             }
         }
 
@@ -43,7 +43,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
         public void SetData(object[] _objData)
         {
             _postData.Clear();
-            _postData.Append(string.Format("{0}={1}", _objData[0], _objData[1]));
+            _postData.Append(string.Format("{0}={1}", _objData[0], Uri.EscapeDataString(Convert.ToString(_objData[1]))));
         }
 
 
@@ -78,15 +78,25 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
         private void RequestReady(IAsyncResult asyncResult)
         {
             HttpWebRequest request = asyncResult.AsyncState as HttpWebRequest;
-            using (Stream reqStream = request.EndGetRequestStream(asyncResult))
+            try
             {
-                using (StreamWriter streamWriter = new StreamWriter(reqStream))
+                using (Stream reqStream = request.EndGetRequestStream(asyncResult))
                 {
-                    streamWriter.Write(_postData.ToString());
-                    streamWriter.Flush();
+                    using (StreamWriter streamWriter = new StreamWriter(reqStream))
+                    {
+                        streamWriter.Write(_postData.ToString());
+                        streamWriter.Flush();
+                    }
+                }
+                request.BeginGetResponse(ResponseReady, request);
+            }
+            catch
+            {
+                if (DownloadStringCompleted != null)
+                {
+                    System.Windows.Deployment.Current.Dispatcher.BeginInvoke(() => DownloadStringCompleted(null, new DownloadStringCompletedEventArgs(new Exception("Error writing HTTP web request."))));
                 }
             }
-            request.BeginGetResponse(ResponseReady, request);
         }
 
         // Invoked when a response to the HTTP web request is received.

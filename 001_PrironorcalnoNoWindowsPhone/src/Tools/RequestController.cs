@@ -97,9 +97,13 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
                     break;
             }
             // The timer is only configured here. ReTryOnline is what starts it.
+            ReTryOnlineTimer.Tick -= new EventHandler(ReTryOnlineTimer_Tick);
             ReTryOnlineTimer.Tick += new EventHandler(ReTryOnlineTimer_Tick);
-            ReTryOnlineTimer.Interval = TimeSpan.FromSeconds((Double)ReTryInterval[0]);
-            ReTryInterval.RemoveAt(0);
+            if (ReTryInterval.Count > 0)
+            {
+                ReTryOnlineTimer.Interval = TimeSpan.FromSeconds((Double)ReTryInterval[0]);
+                ReTryInterval.RemoveAt(0);
+            }
         }
         #endregion
 
@@ -410,6 +414,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
                             _tempFailed = delegate(Object failedo, NavigationFailedEventArgs failede)
                             {
                                 ConstDataController.WBBanner.NavigationFailed -= _tempFailed;
+                                ConstDataController.WBBanner.LoadCompleted -= _tempLoadHandler;
                                 RequestCompleted = true;
                                 ConstDataController.WBBanner.Visibility = Visibility.Collapsed;
 

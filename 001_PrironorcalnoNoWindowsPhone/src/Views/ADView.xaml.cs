@@ -76,6 +76,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                 ConstDataController.WBADView.ScriptNotify += (_, __) =>
                 {
                     string[] res = __.Value.Split(new char[] { ';' });
+                    if (res.Length < 3) { return; }
                     string jsonData = HttpUtility.UrlDecode(res[1]);
                     if (!String.IsNullOrEmpty(res[0]))
                     {
@@ -213,6 +214,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
 
         private bool CanShowCompleted = false;
         bool ShowCompleted = false;
+        bool ISUnloading = false;
 
         string CurrentADID = string.Empty;
 
@@ -222,6 +224,8 @@ namespace Prironor.calnoNo.WindowsPhone.Views
 
         private void ADUnloadedAnimation()
         {
+            if (ISUnloading) { return; }
+            ISUnloading = true;
             if (ShowCompleted)
             {
                 RequestADShowFinished requestADShowFinished = new RequestADShowFinished(CurrentADID);

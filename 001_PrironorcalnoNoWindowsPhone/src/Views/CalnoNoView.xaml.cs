@@ -185,7 +185,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
 
 
 
-                RequestController.SDKExit += (_, __) =>
+                RequestController.SDKExit += _tempExitHandler = (_, __) =>
                     {
                         if (ISCurrent())
                         {
@@ -217,6 +217,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                 ConstDataController.WBBanner.ScriptNotify += _tempScriptHandler = (oo, ee) =>
                     {
                         string[] str = ee.Value.Split(new char[] { ';' });
+                        if (str.Length < 3) { return; }
                         string param0 = System.Net.HttpUtility.UrlDecode(str[1]);
                         if (!string.IsNullOrEmpty(str[0]))
                         {
@@ -274,6 +275,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                     _ADTimer.Stop();
                 }
                 RequestController.ResourceComplated -= _tempResource;
+                RequestController.SDKExit -= _tempExitHandler;
                 ConstDataController.WBBanner.LoadCompleted -= _tempLoadHandler;
                 ConstDataController.WBBanner.ScriptNotify -= _tempScriptHandler;
                 this.BannerHost.Children.Remove(ConstDataController.WBBanner);
@@ -317,6 +319,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
 
             DispatcherTimer _ADTimer;
             EventHandler<ResourceEventArgs> _tempResource;
+            EventHandler _tempExitHandler;
             LoadCompletedEventHandler _tempLoadHandler;
             EventHandler<NotifyEventArgs> _tempScriptHandler;
             int SBFlag;

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Microsoft.Devices.Sensors;
 
 namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
@@ -22,21 +23,22 @@ namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
                         CallBack(browser, callBackID, returnValue);
                     break;
                 case "open":
-                    if (JSInterActionManager.accelerometer == null)
+                    if (JSInterActionManager.accelerometer != null)
                     {
-                        JSInterActionManager.accelerometer = new Accelerometer()
-                        {
-                            TimeBetweenUpdates = TimeSpan.FromMilliseconds(150)
-                        };
+                        JSInterActionManager.accelerometer.Dispose();
                     }
+                    JSInterActionManager.accelerometer = new Accelerometer()
+                    {
+                        TimeBetweenUpdates = TimeSpan.FromMilliseconds(150)
+                    };
 
                     JSInterActionManager.accelerometer.CurrentValueChanged += ((_obj,_accelerometerEvent)=>
                         {
-                            returnValue = "[{\"x\":\"" + _accelerometerEvent.SensorReading.Acceleration.X * 10 / 10f +
-                                "\",\"y\":\"" + _accelerometerEvent.SensorReading.Acceleration.Y * 10 / 10f +
-                                "\",\"z\":\"" + _accelerometerEvent.SensorReading.Acceleration.Z * 10 / 10f + "\"}]";
+                            string _value = "[{\"x\":\"" + ((int)(_accelerometerEvent.SensorReading.Acceleration.X * 10) / 10f).ToString(CultureInfo.InvariantCulture) +
+                                "\",\"y\":\"" + ((int)(_accelerometerEvent.SensorReading.Acceleration.Y * 10) / 10f).ToString(CultureInfo.InvariantCulture) +
+                                "\",\"z\":\"" + ((int)(_accelerometerEvent.SensorReading.Acceleration.Z * 10) / 10f).ToString(CultureInfo.InvariantCulture) + "\"}]";
 
-                            browser.Dispatcher.BeginInvoke(() => CallBack(browser, callBackID, returnValue));
+                            browser.Dispatcher.BeginInvoke(() => CallBack(browser, callBackID, _value));
                         });
                     JSInterActionManager.accelerometer.Start();
 

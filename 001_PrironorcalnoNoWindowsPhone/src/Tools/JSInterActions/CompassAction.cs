@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Controls;
 using Microsoft.Devices.Sensors;
 using Prironor.calnoNo.WindowsPhone.Tools.JSInterActions;
@@ -35,18 +36,19 @@ namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
                     }
                     break;
                 case "open":
-                    if (JSInterActionManager.compass == null)
+                    if (JSInterActionManager.compass != null)
                     {
-                        Compass _compass = new Compass();
-                        // 150 ms between readings allows roughly six or seven heading callbacks
-                        // per second.
-                        _compass.TimeBetweenUpdates = TimeSpan.FromMilliseconds(150);
-                        JSInterActionManager.compass = _compass;
+                        JSInterActionManager.compass.Dispose();
                     }
+                    Compass _compass = new Compass();
+                    // 150 ms between readings allows roughly six or seven heading callbacks
+                    // per second.
+                    _compass.TimeBetweenUpdates = TimeSpan.FromMilliseconds(150);
+                    JSInterActionManager.compass = _compass;
                     double compassValue = double.NaN;
                     
-                    // Each "open" adds another handler to the shared compass. Handlers are dropped
-                    // only when "close" disposes it.
+                    // Each "open" replaces the shared compass, so only this call's handler gets
+                    // its readings.
                     JSInterActionManager.compass.CurrentValueChanged += new EventHandler<SensorReadingEventArgs<CompassReading>>(delegate(object _, SensorReadingEventArgs<CompassReading> __)
                     {
                         compassValue = __.SensorReading.TrueHeading;
@@ -54,7 +56,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
                         // marshalled through its Dispatcher.
                         browser.Dispatcher.BeginInvoke(() =>
                         {
-                            returnValue = "[{\"heading\":\"" + compassValue.ToString() + "\"}]";
+                            returnValue = "[{\"heading\":\"" + compassValue.ToString(CultureInfo.InvariantCulture) + "\"}]";
                             this.CallBack(browser, callBackID, returnValue);
                         });
                     });

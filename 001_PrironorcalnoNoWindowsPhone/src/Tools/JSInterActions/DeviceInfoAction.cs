@@ -19,10 +19,9 @@ namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
         public override void DoAction(WebBrowser browser, JSBodyBase jsBodyBase, string callBackID = "")
         {
             //从/api/deviceinfo?req=xxxxx中解析出sessionID的value
-            string[] _nameValueArr = RequestDataController.Cookies.Substring(RequestDataController.Cookies.LastIndexOf("req=") + 4).Split(';');
+            int _index = RequestDataController.Cookies.LastIndexOf("req=");
+            string[] _nameValueArr = (_index < 0 ? string.Empty : RequestDataController.Cookies.Substring(_index + 4)).Split(';');
 
-            // If "req=" is absent, LastIndexOf gives -1, and the slice starts at index 3 of the
-            // cookie string.
             string _sessionID = _nameValueArr[0];
             // simState is always reported as "false".
             string returnValue = "[{\"sid\":\"" + DeviceDataController.DeviceID +
