@@ -33,7 +33,7 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         private static string GetSDKVersion()
         {
             string _SDKVer = string.Empty;
-            object[] _AssemblyVer = typeof(DeviceDataController).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), true) as object[];
+            object[] _AssemblyVer = typeof(DeviceDataController).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyFileVersionAttribute), true);
             if (_AssemblyVer.Length > 0)
             {
                 var _Version = _AssemblyVer[0] as System.Reflection.AssemblyFileVersionAttribute;
@@ -48,8 +48,7 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                string _DeviceID = GetDeviceUniqueId();
-                return _DeviceID;
+                return GetDeviceUniqueId();
             }
         }
 
@@ -98,17 +97,13 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                string _DeviceName = GetDeviceName();
-                return _DeviceName;
+                return GetDeviceName();
             }
         }
 
         private static string GetDeviceName()
         {
-            string _DeviceName = string.Empty;
-
-            _DeviceName = DeviceStatus.DeviceManufacturer + " " + DeviceStatus.DeviceName;
-            return _DeviceName;
+            return DeviceStatus.DeviceManufacturer + " " + DeviceStatus.DeviceName;
         }
 
         [Description("获取运营商名称")]
@@ -130,16 +125,13 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                string _SysName = GetSystemName();
-                return _SysName;
+                return GetSystemName();
             }
         }
 
         private static string GetSystemName()
         {
-            string _DeviceName = string.Empty;
-            _DeviceName = "WP";
-            return _DeviceName;
+            return "WP";
         }
 
         [Description("获取手机设备操作系统版本号")]
@@ -147,27 +139,23 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                string _Version = GetSystemVersion();
-                return _Version;
+                return GetSystemVersion();
             }
         }
 
         private static string GetSystemVersion()
         {
-            string _Version = string.Empty;
-            _Version = Environment.OSVersion.Version + "";
-            return _Version;
+            return Environment.OSVersion.Version + "";
         }
 
-        private static XDocument WMAppMainifest;
+        private static XDocument WMAppManifest;
 
         [Description("应用程序唯一标识")]
         public static string AppProductID
         {
             get
             {
-                string _AppProductID = GetAppInfomation(AppInfoType.ProductID);
-                return _AppProductID;
+                return GetAppInformation(AppInfoType.ProductID);
             }
         }
 
@@ -176,8 +164,7 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                string _AppName = GetAppInfomation(AppInfoType.Title);
-                return _AppName;
+                return GetAppInformation(AppInfoType.Title);
             }
         }
 
@@ -186,8 +173,7 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                string _AppVersion = GetAppInfomation(AppInfoType.AppVersion);
-                return _AppVersion;
+                return GetAppInformation(AppInfoType.AppVersion);
             }
         }
 
@@ -261,11 +247,11 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         {
             get
             {
-                return GetFilVersion();
+                return GetFileVersion();
             }
         }
 
-        private static string GetFilVersion()
+        private static string GetFileVersion()
         {
             string _FileVersion = IsolatedStorageTools.GetIsolatedSetting<string>("FV");
             if (_FileVersion != null)
@@ -304,26 +290,26 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         /// </summary>
         /// <param name="_type"></param>
         /// <returns></returns>
-        private static string GetAppInfomation(AppInfoType _type)
+        private static string GetAppInformation(AppInfoType _type)
         {
-            if (WMAppMainifest == null)
+            if (WMAppManifest == null)
             {
                 var _infoSource = System.Windows.Application.GetResourceStream(new Uri("WMAppManifest.xml", UriKind.Relative));
-                WMAppMainifest = XDocument.Load(_infoSource.Stream);
+                WMAppManifest = XDocument.Load(_infoSource.Stream);
             }
 
             string _AppInfo = string.Empty;
             switch (_type)
             {
                 case AppInfoType.ProductID:
-                    _AppInfo = WMAppMainifest.Root.Element("App").Attribute("ProductID").Value;
+                    _AppInfo = WMAppManifest.Root.Element("App").Attribute("ProductID").Value;
                     _AppInfo = _AppInfo.Substring(1, _AppInfo.Length - 2);
                     break;
                 case AppInfoType.Title:
-                    _AppInfo = WMAppMainifest.Root.Element("App").Attribute("Title").Value;
+                    _AppInfo = WMAppManifest.Root.Element("App").Attribute("Title").Value;
                     break;
                 case AppInfoType.AppVersion:
-                    _AppInfo = WMAppMainifest.Root.Element("App").Attribute("Version").Value;
+                    _AppInfo = WMAppManifest.Root.Element("App").Attribute("Version").Value;
                     break;
             }
             return _AppInfo;
