@@ -121,7 +121,7 @@ namespace Tests
             {
                 PhoneRun.Until(() => Server.Lines("banners/1000.html").Length == 1 && (bool)phone.Get(Sdk + "Tools.RequestController", "RequestCompleted"));
                 dynamic banner = phone.Element("X_GHAdView");
-                phone.Set(Sdk + "Tools.RequestController", "PreviouRequest", DateTime.Now.AddSeconds(-20));
+                phone.Set(Sdk + "Tools.RequestController", "PreviousRequest", DateTime.Now.AddSeconds(-20));
                 phone.UI(() => { banner.NewAD(); return null; });
                 PhoneRun.Until(() => Server.Lines("banner/show").Length > 0);
                 phone.Do("wait 0.5");

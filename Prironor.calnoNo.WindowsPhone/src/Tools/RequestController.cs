@@ -30,7 +30,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
         /// Time of the last ads request, used by the 15-second throttle in CalnoNo_NextAD. It stays
         /// null until sign-in requests the first ad or CalnoNo_NextAD runs.
         /// </summary>
-        private static DateTime? PreviouRequest;
+        private static DateTime? PreviousRequest;
         /// <summary>
         /// Retry delays in seconds. Each use removes the head and nothing refills the list. After a
         /// first WorkFlowStart the next retry waits 30 s, and once the list is empty ReTryOnline
@@ -84,7 +84,6 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
                     return;
                 case OnlineState.Online_Disabled:
                     String identityJson = String.Empty;
-                    MtRequestClient tempClient = new MtRequestClient();
 
                     if (String.IsNullOrEmpty(identityJson))
                     {
@@ -101,7 +100,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
             ReTryOnlineTimer.Tick += new EventHandler(ReTryOnlineTimer_Tick);
             if (ReTryInterval.Count > 0)
             {
-                ReTryOnlineTimer.Interval = TimeSpan.FromSeconds((Double)ReTryInterval[0]);
+                ReTryOnlineTimer.Interval = TimeSpan.FromSeconds(ReTryInterval[0]);
                 ReTryInterval.RemoveAt(0);
             }
         }
@@ -268,14 +267,14 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
                         IsolatedStorageTools.SetIsolatedSetting<String>("FV", obj.FV);
                     }
                     UpdateResource(res);
-                    // STEP "1" asks for the first ad at once. Setting PreviouRequest makes
+                    // STEP "1" asks for the first ad at once. Setting PreviousRequest makes
                     // CalnoNo_NextAD refuse for the next 15 s.
                     if (obj.STEP.Equals("1"))
                     {
                         String reqAdStr = String.Empty;
                         RequestAD adobj = new RequestAD();
                         reqAdStr = JsonTools.Serialization<RequestAD>(adobj);
-                        PreviouRequest = DateTime.Now;
+                        PreviousRequest = DateTime.Now;
 
                         EnDnManger.Entry(reqAdStr, RequestStart, GetAdListComplate, "ads");
                     }
@@ -499,14 +498,14 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
             {
                 return false;
             }
-            if (!PreviouRequest.HasValue)
+            if (!PreviousRequest.HasValue)
             {
-                PreviouRequest = DateTime.Now;
+                PreviousRequest = DateTime.Now;
                 return false;
             }
-            if ((DateTime.Now - PreviouRequest.Value).TotalSeconds >= 15)
+            if ((DateTime.Now - PreviousRequest.Value).TotalSeconds >= 15)
             {
-                PreviouRequest = DateTime.Now;
+                PreviousRequest = DateTime.Now;
 
                 String reqAdStr = String.Empty;
                 RequestAD adobj = new RequestAD();
@@ -533,10 +532,10 @@ namespace Prironor.calnoNo.WindowsPhone.Tools
         ///  资源请求完成发送事件
         /// </summary>
         public static event EventHandler<ResourceEventArgs> ResourceComplated;
-        private static void NotificationResource(BitmapImage bitmap, String falg)
+        private static void NotificationResource(BitmapImage bitmap, String resourceFlag)
         {
             if (ResourceComplated != null)
-                ResourceComplated(null, new ResourceEventArgs(bitmap, falg));
+                ResourceComplated(null, new ResourceEventArgs(bitmap, resourceFlag));
         }
         #endregion
         #region SDK结束
