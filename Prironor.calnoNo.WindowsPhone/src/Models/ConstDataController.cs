@@ -68,12 +68,11 @@ namespace Prironor.calnoNo.WindowsPhone.Models
         [Description("重置ADView")]
         public static void ResetADView()
         {
-            var wbADView = new WebBrowser()
+            WBADView = new WebBrowser()
             {
                 IsScriptEnabled = true,
                 Visibility = Visibility.Collapsed
             };
-            WBADView=wbADView;
         } 
     }
 }

@@ -236,7 +236,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
             SB_UnLoaded.Begin();
 
             EventHandler _temp = null;
-            EventHandler _temp1 = (_, __) =>
+            _temp = (_, __) =>
             {
                 SB_UnLoaded.Completed -= _temp;
 
@@ -250,8 +250,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                     NavigationService.GoBack();
                 }
             };
-            _temp = _temp1;
-            SB_UnLoaded.Completed += _temp1;
+            SB_UnLoaded.Completed += _temp;
         }
 
 

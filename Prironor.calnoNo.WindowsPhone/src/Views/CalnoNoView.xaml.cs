@@ -173,7 +173,7 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                         {
                             case "banner_bg":
                                 {
-                                    this.bd_bg.Background = new ImageBrush() { ImageSource = (ImageSource)resourcee.Result }; break;
+                                    this.bd_bg.Background = new ImageBrush() { ImageSource = resourcee.Result }; break;
                                 }
                             case "banner_fg":
                                 {

@@ -155,8 +155,7 @@ namespace Prironor.calnoNo.WindowsPhone.Tools.JSInterActions
                     ConstDataController.CurrentADUri = body.ADDR;
                 }
                 //导向新页面
-                string Flag = RequestController.CurrentADID; //当前广告ID
-                Uri uri = new Uri(string.Format("/Prironor.calnoNo.WindowsPhone;component/Views/ADView.xaml?ADID={0}", Flag), UriKind.RelativeOrAbsolute);
+                Uri uri = new Uri(string.Format("/Prironor.calnoNo.WindowsPhone;component/Views/ADView.xaml?ADID={0}", RequestController.CurrentADID), UriKind.RelativeOrAbsolute); //当前广告ID
                 ConstDataController.AppFrame.Navigate(uri);
             }
         }
