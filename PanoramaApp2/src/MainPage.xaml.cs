@@ -84,7 +84,7 @@ namespace PanoramaApp2
             GlobalIndicator.Instance.IsBusy = false;
 
         }
-        public void testspeed()
+        public void DownloadNext()
 
         {
             // Stays disabled until the chain ends or fails, so another tap can't start a request
@@ -130,19 +130,18 @@ namespace PanoramaApp2
                     using (IsolatedStorageFileStream _File= new IsolatedStorageFileStream(ListUrlRes[downloadIndex], FileMode.Create, store))
                     {
               
-                        byte[] buff = new byte[result.Length];
                         // The bytes are UTF-8, so three Chinese characters write nine bytes.
-                        buff = Encoding.GetEncoding("UTF-8").GetBytes(result);
+                        byte[] buff = Encoding.GetEncoding("UTF-8").GetBytes(result);
 
                         _File.Write(buff, 0, buff.Length);
 
                         _File.Close();
 
-                        // Advance before testspeed, which starts the next download or ends the
+                        // Advance before DownloadNext, which starts the next download or ends the
                         // chain.
                         downloadIndex++;
 
-                        testspeed();
+                        DownloadNext();
                     }
                 }
             }
@@ -164,7 +163,7 @@ namespace PanoramaApp2
             // and starts the hide timer.
             if (NetState_Check() == 1)
             {
-                testspeed();
+                DownloadNext();
             }
         }
         public void webClient_OpenReadCompleted(object s, OpenReadCompletedEventArgs e)
