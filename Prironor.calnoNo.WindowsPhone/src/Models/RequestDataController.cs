@@ -151,11 +151,11 @@ namespace Prironor.calnoNo.WindowsPhone.Models
             if (e.Error == null && !string.IsNullOrEmpty(e.Result))
             {
                 XElement _locationType = null;
-                string _resutStr = e.Result.Replace("\0", "").Replace("\n", "");
+                string _resultStr = e.Result.Replace("\0", "").Replace("\n", "");
                 XElement _location;
                 try
                 {
-                    var _xDoc = XDocument.Parse(_resutStr);
+                    var _xDoc = XDocument.Parse(_resultStr);
                     var _root = _xDoc.Root;
                     var _results = _root.Elements("result");
                     _location = _results.ElementAtOrDefault(2);
@@ -167,7 +167,7 @@ namespace Prironor.calnoNo.WindowsPhone.Models
                                     where result.Elements("type").First().Value.Equals("sublocality")
                                     select result;
                         if (query.Any())
-                            _locationType = new List<XElement>(query).First();
+                            _locationType = query.First();
                     }
 
                     var _address_components = _locationType.Elements("address_component");

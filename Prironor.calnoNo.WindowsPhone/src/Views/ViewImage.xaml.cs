@@ -126,12 +126,12 @@ namespace Prironor.calnoNo.WindowsPhone.Views
             }
             else if (e.DeltaManipulation.Scale.X < 1 && e.DeltaManipulation.Scale.Y < 1)
             {
-                int minWidth = 40;
+                int widthStep = 40;
                 // Shrinks only while the result stays above the baseline. With a baseline of 456,
                 // width 500 becomes 460, and 460 then stays.
-                if (image.Width - minWidth > imgWidth)
+                if (image.Width - widthStep > imgWidth)
                 {
-                    image.Width -= minWidth;
+                    image.Width -= widthStep;
                 }
                 
             }
