@@ -218,10 +218,10 @@ namespace Prironor.calnoNo.WindowsPhone.Views
                     {
                         string[] str = ee.Value.Split(new char[] { ';' });
                         if (str.Length < 3) { return; }
-                        string param0 = System.Net.HttpUtility.UrlDecode(str[1]);
+                        string jsonData = System.Net.HttpUtility.UrlDecode(str[1]);
                         if (!string.IsNullOrEmpty(str[0]))
                         {
-                            JSInterActionManager.CallSDK(str[0], param0, ConstDataController.WBBanner, str[2]);
+                            JSInterActionManager.CallSDK(str[0], jsonData, ConstDataController.WBBanner, str[2]);
                         }
                     };
 
