@@ -30,6 +30,9 @@ namespace Tests
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Environment.SetEnvironmentVariable("http_proxy", "http://127.0.0.1:" + Port);
+            // On two cores the pool starts with two threads, and the test host's own waits can hold them; the phone
+            // stand-in's sensor timers and downloads run on pool threads and would wait for new ones to be added.
+            ThreadPool.SetMinThreads(16, 16);
             AppDomain.CurrentDomain.ProcessExit += (_, __) => Stop();
         }
 
